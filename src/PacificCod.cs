@@ -1,0 +1,45 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PacificCod : MonoBehaviour
+{
+    public float FirstFishPosY;
+    bool Move = true;
+
+    private GameObject Water;
+    private GameObject FishingManager;
+
+    void Start()
+    {
+        Water = GameObject.FindWithTag("3DCamera").transform.GetChild(0).gameObject;
+        FishingManager = GameObject.FindWithTag("FishingManager"); 
+
+        StartCoroutine(Scenario());
+        SetPos();  
+    }
+
+    void Update()  
+    {  
+        if (Move == true) 
+        { 
+            gameObject.GetComponent<Transform>().position = Vector3.Lerp(transform.position, new Vector3(transform.position.x, 15f, transform.position.z), Time.deltaTime * 0.7f); 
+        }
+    }
+
+    public void SetPos()
+    {
+        transform.position = new Vector3(transform.position.x, FirstFishPosY, transform.position.z);
+    }
+
+    IEnumerator Scenario()  
+    { 
+            Water.SetActive(true); 
+            yield return Misc.YieldInstructionCache.WaitForSeconds(0.15f); 
+            Water.GetComponent<WaterEffect>().WaterEffecter(1); 
+            yield return Misc.YieldInstructionCache.WaitForSeconds(1.8f);
+
+            Move = false; 
+            FishingManager.GetComponent<FishingManager>().LoopPacificCod(); 
+        }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RemainingTimeCheck : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
