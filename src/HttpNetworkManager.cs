@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using Misc;
+using static Misc;
 
 public class HttpNetworkManager : SingletonMono<HttpNetworkManager>
 {
@@ -97,7 +97,7 @@ public class HttpNetworkManager : SingletonMono<HttpNetworkManager>
             www.SetRequestHeader(Header_ISEI, SingletonSc<UserInfo>.instance.StroeCode);
             www.SetRequestHeader(Header_IMEI, Convert.ToString(SingletonSc<UserInfo>.instance.Imei));
             www.SetRequestHeader(Header_TimeStamp, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
-            www.SetRequestHeader(Header_IPAddress, "MachineIP");
+            www.SetRequestHeader(Header_IPAddress, MachineIP);
 
             yield return www.SendWebRequest();
             if (www.result != UnityWebRequest.Result.Success)

@@ -179,6 +179,7 @@ public class MainSenceManager : MonoBehaviour
     public void ReSerial()
     {
         Debug.Log(SingletonMono<UnitySerialPort>.instance.dataqueue.Count);
+        StartCoroutine(RebootSerial());
     }
 
     IEnumerator RebootSerial()

@@ -1,8 +1,9 @@
 /*
  * Reads bytes from an open serial port and splits them into messages at a closing-bracket end
  * marker, at most once every half second. Each finished message is copied into a shared queue, and
- * Update then removes messages from that queue. It also lists the port names, reading them once
- * and caching them, and closes the port when the object is destroyed.
+ * Update then takes messages off that queue and hands each to SerialDataEvent. It also lists the
+ * port names, reading them once and caching them, opens and closes the port chosen by SetComPort,
+ * writes commands to it, and closes it when the object is destroyed.
  */
 using System;
 using System.Collections.Generic;
@@ -10,8 +11,14 @@ using System.IO.Ports;
 using System.Linq;
 using UnityEngine;
 
-public class SerialCommManager : SingletonMono<SerialCommManager>
+public class UnitySerialPort : SingletonMono<UnitySerialPort>
 {
+	public delegate void SerialDataEventHandler(List<byte> data);
+	public static event SerialDataEventHandler SerialDataEvent;
+
+	public List<string> ComPorts = new List<string>();
+	private string comPort;
+
 	private byte[] sendBuffer = new byte[1024];
 	private byte[] receiveBuffer = new byte[1024];
 	private List<string> serialPortList;
@@ -52,6 +59,43 @@ public class SerialCommManager : SingletonMono<SerialCommManager>
 			serialPort.Close();
 	}
 
+	/// <summary>
+	/// Fills ComPorts in place, so a list reference taken before the call sees the names.
+	/// </summary>
+	public void PopulateComPorts()
+	{
+		ComPorts.Clear();
+		ComPorts.AddRange(GetSerialPortList());
+	}
+
+	public string SetComPort { set { comPort = value; } }
+
+	public void OpenSerialPort()
+	{
+		try
+		{
+			serialPort = new SerialPort(comPort);
+			serialPort.Open();
+		}
+		catch (Exception e)
+		{
+			Debug.Log(e);
+		}
+	}
+
+	public void CloseSerialPort()
+	{
+		if (IsConnect)
+			serialPort.Close();
+	}
+
+	public void OnSendSerialData(string InData)
+	{
+		SerialCommand command = new SerialCommand(InData);
+		if (IsConnect)
+			serialPort.Write(command.BytePacket, 0, command.BytePacket.Length);
+	}
+
 	public void onConnect(string InComport)
 	{
 	}
@@ -62,8 +106,6 @@ public class SerialCommManager : SingletonMono<SerialCommManager>
 
 	void Update()
 	{
-
-        Debug.Log("1111");
         try
 		{
 			if (serialPort == null || !serialPort.IsOpen)
@@ -104,13 +146,13 @@ public class SerialCommManager : SingletonMono<SerialCommManager>
 
 				if (dataqueue.Count > 0)
 				{
-					dataqueue.Dequeue();
+					SerialDataEvent?.Invoke(dataqueue.Dequeue());
 				}
 			}
 
 			if (dataqueue.Count > 0)
 			{
-				dataqueue.Dequeue();
+				SerialDataEvent?.Invoke(dataqueue.Dequeue());
 			}
 		}
 		catch (Exception e)
