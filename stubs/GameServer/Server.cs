@@ -118,6 +118,7 @@ namespace GameServer
                 body = Encoding.UTF8.GetBytes(e.Message);
             }
             context.Response.StatusCode = status;
+            context.Response.ContentLength64 = body.Length;
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
         }

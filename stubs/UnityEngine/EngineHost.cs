@@ -82,13 +82,18 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Runs frames until the condition holds or the game time passes; true if it held.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds or the game time passes; true if it held. Before
+        /// each frame it waits (up to 10 s) for web requests in flight, so they take no game time.
+        /// </summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {
             double end = Time.timeValue + seconds;
             while (Time.timeValue < end)
             {
                 if (condition()) return true;
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (Volatile.Read(ref WebSettings.InFlight) > 0 && clock.ElapsedMilliseconds < 10000) Thread.Sleep(1);
                 Step();
             }
             return condition();

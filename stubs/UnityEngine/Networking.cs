@@ -28,6 +28,19 @@ namespace UnityEngine
 
         async Task<byte[]> Fetch(string url)
         {
+            System.Threading.Interlocked.Increment(ref WebSettings.InFlight);
+            try
+            {
+                return await Get(url);
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref WebSettings.InFlight);
+            }
+        }
+
+        async Task<byte[]> Get(string url)
+        {
             using (var response = await WebSettings.Client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
             {
                 response.EnsureSuccessStatusCode();
@@ -59,6 +72,7 @@ namespace UnityEngine
     internal static class WebSettings
     {
         internal static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        internal static int InFlight;
 
         internal static string Redirect(string url)
         {
@@ -115,6 +129,7 @@ namespace UnityEngine.Networking
 
         async Task Send(UnityWebRequestAsyncOperation op)
         {
+            System.Threading.Interlocked.Increment(ref WebSettings.InFlight);
             try
             {
                 var request = new HttpRequestMessage(HttpMethod.Post, WebSettings.Redirect(url))
@@ -140,6 +155,7 @@ namespace UnityEngine.Networking
                 error = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
             }
             op.done = true;
+            System.Threading.Interlocked.Decrement(ref WebSettings.InFlight);
         }
 
         public void Dispose() { }
