@@ -46,7 +46,16 @@ public class UDPReceiver : MonoBehaviour
     void ReceiveCallback(System.IAsyncResult ar)
     {
         IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Any, port);
-        byte[] receiveBytes = udpClient.EndReceive(ar, ref remoteEndPoint);
+        byte[] receiveBytes;
+        try
+        {
+            receiveBytes = udpClient.EndReceive(ar, ref remoteEndPoint);
+        }
+        catch (System.ObjectDisposedException)
+        {
+            // OnDestroy closed the socket, which ends the pending receive.
+            return;
+        }
         string returnData = Encoding.UTF8.GetString(receiveBytes);
 
         messageQueue.Enqueue(returnData);
