@@ -25,6 +25,9 @@ public class JobTests
             Assert.Equal(("Pacific cod", 5), SingletonSc<FishData>.instance.FindFish(105));
             Assert.Equal("7", game.Text("Canvas/MachineInfo"));
             Assert.Equal("0", Flag(game));
+            string ip = SingletonMono<HttpNetworkManager>.instance.MachineIP;
+            Assert.NotEqual("203.0.113.63", ip);
+            Assert.Contains("\"ip\":\"" + ip + "\"", game.Server.Command("state"));
         }
         using (var game = new Game())
         {
@@ -187,8 +190,13 @@ public class JobTests
             Assert.Equal(0, game.Find("FishList").transform.childCount);
             Assert.Null(game.Find("3DCamera/Water"));
             Assert.Equal(0, game.Find("Line").GetComponent<LineRenderer>().positionCount);
+            Assert.Equal(3f, game.Find("Line").GetComponent<RopeManager>().SegmentLength);
 
-            game.Server.Command("fish 142");
+            game.Click("FishTest/TestPlus2");
+            game.Click("FishTest/TestMinus1");
+            Assert.Equal("3.40", game.Text("FishTest/Line2Text"));
+            Assert.Equal("2", game.Text("FishTest/Line1Text"));
+            game.Click("FishTest/TestFish");
             game.Wait(() => fishing.IsFishing, 5);
         }
     }

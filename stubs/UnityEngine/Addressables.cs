@@ -38,15 +38,13 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
     public class AsyncOperationHandle<TObject> : AsyncOperationHandle
     {
-        event Action<AsyncOperationHandle<TObject>> completed;
-
         public TObject Result { get; internal set; }
 
-        /// <summary>Handlers added to a finished operation run at once.</summary>
+        /// <summary>Every typed operation here is finished when handed out, so a handler runs at once.</summary>
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
-            add { if (IsDone) value(this); else completed += value; }
-            remove { completed -= value; }
+            add { value(this); }
+            remove { }
         }
     }
 }
