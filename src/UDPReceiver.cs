@@ -51,7 +51,7 @@ public class UDPReceiver : MonoBehaviour
         {
             receiveBytes = udpClient.EndReceive(ar, ref remoteEndPoint);
         }
-        catch (System.ObjectDisposedException)
+        catch (System.Exception e) when (e is System.ObjectDisposedException || e is SocketException)
         {
             // OnDestroy closed the socket, which ends the pending receive.
             return;

@@ -54,6 +54,13 @@ public sealed class Game : IDisposable
         if (board) OpenBoard(tty);
     }
 
+    /// <summary>A clean engine with no game running, its data under the test folder.</summary>
+    public static void ResetEngine()
+    {
+        EngineHost.Reset();
+        EngineHost.DataRoot = Path.Combine(Folder, "helpers");
+    }
+
     public static void WriteSetting(string json) { File.WriteAllText(Path.Combine(Folder, "Setting.conf"), json); }
 
     void OpenBoard(string tty)

@@ -11,7 +11,7 @@ public class HelperTests
 {
     static GameObject Tree()
     {
-        EngineHost.Reset();
+        Game.ResetEngine();
         var root = new GameObject("Root");
         var panel = new GameObject("Panel");
         panel.transform.SetParent(root.transform);
@@ -120,7 +120,7 @@ public class HelperTests
     [Fact]
     public void Singletons_give_one_shared_instance()
     {
-        EngineHost.Reset();
+        Game.ResetEngine();
         Assert.Same(SingletonSc<FishData>.instance, SingletonSc<FishData>.instance);
         var first = SingletonMono<HttpNetworkManager>.instance;
         Assert.Same(first, SingletonMono<HttpNetworkManager>.instance);

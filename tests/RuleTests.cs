@@ -189,7 +189,7 @@ public class RuleTests
             game.Board.Write("(BT");
             game.Paced(() => false, 1f);
             game.Board.Write("4P)(LP");
-            Assert.True(game.Paced(() => game.Server.BoardMessages.Count > 0));
+            Assert.True(game.Paced(() => game.Server.BoardMessages.Count > 0), string.Join("\n", EngineHost.Logs));
             game.Paced(() => false, 1f);
             Assert.Equal(new[] { "7: (BT4P" }, game.Server.BoardMessages);
         }
@@ -222,7 +222,7 @@ public class RuleTests
     [Fact]
     public void Misc_conversions_fall_back_and_log()
     {
-        EngineHost.Reset();
+        Game.ResetEngine();
         Assert.Equal(12, Misc.StringToInt("12"));
         Assert.Equal(0, Misc.StringToInt("12a"));
         Assert.Equal(0f, Misc.StringToFloat("x"));
@@ -238,7 +238,7 @@ public class RuleTests
     [Fact]
     public void EncryptionExtensions_round_trip_and_a_wrong_key_gives_0()
     {
-        EngineHost.Reset();
+        Game.ResetEngine();
         EncryptionExtensions.MakeRSAEncyption();
         string cipher = EncryptionExtensions.RSAEncyption("machine 7", PlayerPrefs.GetString("0"));
         Assert.Equal("machine 7", EncryptionExtensions.RSADecryption(cipher, PlayerPrefs.GetString("1")));
