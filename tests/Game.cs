@@ -131,11 +131,12 @@ public sealed class Game : IDisposable
         Run(1f);
     }
 
-    /// <summary>Pays and waits until the play time is on the timer.</summary>
+    /// <summary>Pays and waits until the play time is on the timer and the payment is acknowledged.</summary>
     public void Pay(int won)
     {
         Server.Command("pay " + won);
         Assert.True(Until(() => Timer.timeset > 0, 10), EngineHost.Dump());
+        Until(() => Server.Command("state").Contains("\"payments\":0"), 2);
     }
 
     public TimerManager Timer { get { return Find("TimerObject").GetComponent<TimerManager>(); } }
