@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color) { pixels[y * w + x] = color; }
 
-        public Color GetPixel(int x, int y) { return pixels[y * w + x]; }
-
         public void Apply() { }
     }
 
@@ -74,8 +72,6 @@ namespace UnityEngine
         }
 
         public void SetPositions(Vector3[] points) { Array.Copy(points, positions, Math.Min(points.Length, positions.Length)); }
-
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public sealed class Rigidbody : Component
@@ -90,15 +86,11 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-
-        public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
     }
 
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; } = true;
-
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
 
         public void Clear() { }
     }
