@@ -5,7 +5,7 @@
  * zero, Patch goes straight to GoingToStartManager(false). Otherwise it starts one Download
  * coroutine for each label that still has bytes to fetch, then waits on CheckDownload. The
  * Download coroutines write into the shared progress dictionary, and CheckDownload reads it each
- * frame until the sum equals patchSize.
+ * frame until the sum equals patchSize or every Download has finished.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +40,10 @@ public class BundleDown : MonoBehaviour
     /// lifetime of this component.
     /// </summary>
     Dictionary<string, long> progress = new Dictionary<string, long>();
+
+    // Download coroutines not yet finished. Labels can share bundles, so the bytes they report need
+    // not add up to patchSize, and CheckDownload ends when this count is back to zero.
+    int downloading;
 
     private void Awake()
     {
@@ -84,6 +88,7 @@ public class BundleDown : MonoBehaviour
                     // 다운로드 시작
                     StartCoroutine(Download(label));
                 }
+                Addressables.Release(handle);
             }
 
             // 다운로드 현재 진행도를 가시적으로 보여줄 함수 실행
@@ -118,6 +123,7 @@ public class BundleDown : MonoBehaviour
             yield return handle;
             // 번들의 용량을 다운로드 사이즈에 추가해줌
             patchSize += handle.Result;
+            Addressables.Release(handle);
         }
     }
 
@@ -127,6 +133,7 @@ public class BundleDown : MonoBehaviour
     IEnumerator Download(string label)
     {
         progress.Add(label, 0);
+        downloading++;
         AsyncOperationHandle handle = Addressables.DownloadDependenciesAsync(label);
 
 
@@ -142,6 +149,7 @@ public class BundleDown : MonoBehaviour
         // The final status is read before Release, because the handle is not used after it is
         // released.
         Addressables.Release(handle);
+        downloading--;
 
 
     }
@@ -169,10 +177,10 @@ public class BundleDown : MonoBehaviour
             text_progress.text = string.Format("{0}%", (int)(image_progress.value * 100.0f));
 
             // 로드된 번들의 용량이 patchSize 값과 일치할 때 실행
-            if (total == patchSize)
+            if (total == patchSize || downloading == 0)
             {
-                // Only an exact match between the summed bytes and patchSize ends the loop and
-                // moves on to scene loading.
+                // The loop ends, and scene loading follows, once the summed bytes match patchSize
+                // or every Download has finished.
                 StartCoroutine(GoingToStartManager(true));
                 break;
             }

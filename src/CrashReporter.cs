@@ -73,6 +73,7 @@ public class CrashReporter : SingletonMono< CrashReporter >
     public void unregister()
     {
         Application.logMessageReceived -= callback;
+        bInitCrashReport = false;
     }
 
     public void UserCrash(string message)
@@ -80,7 +81,7 @@ public class CrashReporter : SingletonMono< CrashReporter >
         var time = DateTime.Now;
         string logs = CrashLog.GetLastLogs( 10, " -> " );
 
-        string msg = message + " <- " + message.Replace("\n", " <- ") + " [Log]: " + logs;
+        string msg = message + " <- " + Environment.StackTrace.Replace("\n", " <- ") + " [Log]: " + logs;
 
         string val = "CPU: {0}\nRAM: {1}MB\nVGA: {2}\nVRAM: {3}MB\nOS: {4}\n\n\nMessage: User Crash\r\n {5} \n {6} \n '{7}' {8}";
         CrashMessage.AppendFormat(val, SystemInfo.processorType, SystemInfo.systemMemorySize, SystemInfo.graphicsDeviceName, SystemInfo.graphicsMemorySize, SystemInfo.operatingSystem, msg, "A critical error has occurred.", "Capture Bug Report", "button to Capture an error report.");

@@ -1,7 +1,8 @@
 /*
  * Turns on a developer flag for three minutes when buttons are pressed in the order 1, 4, 5, 6, 3,
  * 2. Each button moves DevCount from its step to the next, and a wrong press sends it back to 0.
- * At step 5, Btn2 starts SetDevMode, which writes 1 to a cache file, waits, and then writes 0.
+ * At step 5, Btn2 starts SetDevMode, which writes 1 to a cache file, waits, and then writes 0;
+ * leaving the scene before the wait is over writes the 0 at once.
  * DevBool stops the sequence from starting a second run while one is already running.
  */
 using System.Collections;
@@ -124,5 +125,15 @@ public class DeveloperMode : MonoBehaviour
         writer.WriteLine("0");
         writer.Close();
         DevBool = false;
+    }
+
+    // Leaving the scene stops SetDevMode during its wait, so the flag goes back to 0 here.
+    void OnDisable()
+    {
+        if (DevBool)
+        {
+            System.IO.File.WriteAllText(filePath, "0" + System.Environment.NewLine, System.Text.Encoding.Unicode);
+            DevBool = false;
+        }
     }
 }

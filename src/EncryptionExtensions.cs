@@ -1,6 +1,7 @@
 /*
- * Creates an RSA key pair and stores it in PlayerPrefs as XML strings, and encrypts or decrypts
- * text with such keys, passing the ciphertext around as Base64 text.
+ * Creates an RSA key pair, stores the public key in PlayerPrefs as an XML string and hands the
+ * private key back to the caller, and encrypts or decrypts text with such keys, passing the
+ * ciphertext around as Base64 text.
  */
 using System.Text;
 using System.Security.Cryptography;
@@ -10,7 +11,7 @@ using System.IO;
 
 public static class EncryptionExtensions
 {
-    public static void MakeRSAEncyption()
+    public static string MakeRSAEncyption()
     {
         RSACryptoServiceProvider CSP = new RSACryptoServiceProvider();
 
@@ -23,11 +24,11 @@ public static class EncryptionExtensions
         CSP.ImportParameters(new RSAParameters() { Modulus = key.Modulus, Exponent = key.Exponent });
         string pubKey = CSP.ToXmlString(false);
 
-        // The private key is saved under the key 1 and the public key under 0.
-        PlayerPrefs.SetString("1", priKey);
+        // Only the public key is saved, under the key 0; the private key never stays on the machine.
         PlayerPrefs.SetString("0", pubKey);
 
         PlayerPrefs.Save();
+        return priKey;
     }
     
     //암호화

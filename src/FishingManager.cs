@@ -193,9 +193,9 @@ public class FishingManager : MonoBehaviour
             if (IsFishing) { SharkFishing = false; return; }
             Fishpid = 142;
             UIFish.GetComponent<DeletePattern>().kgnum = 90;
+            IsGoldShark = false;
             FishingShark();
             SharkFishing = false;
-            IsGoldShark = false;
             IsFishing = true;
         }
 
@@ -204,10 +204,10 @@ public class FishingManager : MonoBehaviour
             if (IsFishing) { SmallGoldSharkFishing = false; return; }
             Fishpid = 172;
             UIFish.GetComponent<DeletePattern>().kgnum = 50;
-            FishingShark();
-            SmallGoldSharkFishing = false;
             IsGoldShark = true;
             GoldSharkSize = false;
+            FishingShark();
+            SmallGoldSharkFishing = false;
             IsFishing = true;
         }
 
@@ -216,10 +216,10 @@ public class FishingManager : MonoBehaviour
             if (IsFishing) { LargeGoldSharkFishing = false; return; }
             Fishpid = 173;
             UIFish.GetComponent<DeletePattern>().kgnum = 100;
-            FishingShark();
-            LargeGoldSharkFishing = false;
             IsGoldShark = true;
             GoldSharkSize = true;
+            FishingShark();
+            LargeGoldSharkFishing = false;
             IsFishing = true;
         }
 
@@ -502,9 +502,9 @@ public class FishingManager : MonoBehaviour
         {
             KgInt = Kgremake(findFish.Item2, true);
             UIFish.GetComponent<DeletePattern>().kgnum = KgInt;
-            FishingShark();
             LargeGoldSharkFishing = false;
             IsGoldShark = false;
+            FishingShark();
             IsFishing = true;
         }
         if (Fishpid == 151)
@@ -749,10 +749,10 @@ public class FishingManager : MonoBehaviour
         }
         else
         {
-            ReddrumObj.SetActive(true);
+            BigeyeTrevallyObj.SetActive(true);
 
             FishObj_Loop = BigeyeTrevallyObj.transform.Find("landing_BigeyeTrevally_LOOP").transform;
-            FishObj_JNT = FishObj_Loop.Find("landing_BigeyeTrevally_LOOP").transform;
+            FishObj_JNT = FishObj_Loop.Find("BigeyeTrevally:JNT").transform;
             SubLine.GetComponent<RopeManager>().EndPoint = GameObject.FindWithTag("BigeyeTrevallyMouse").transform;
             LineTarget.GetComponent<LineControl>().LowPostion = 14.25f;
             LineTarget.GetComponent<LineControl>().FirstSet = true;
@@ -1406,7 +1406,7 @@ public class FishingManager : MonoBehaviour
         {
             BlueMarlinObj.SetActive(true);
 
-            FishObj_Loop = TunaObj.transform.Find("landing_bluemarlin_LOOP").transform;
+            FishObj_Loop = BlueMarlinObj.transform.Find("landing_bluemarlin_LOOP").transform;
             FishObj_JNT = FishObj_Loop.Find("BlueMarlin_001:BlueMarlin_jnt").transform;
             RotateFish(true);
             SubLine.GetComponent<RopeManager>().EndPoint = GameObject.FindWithTag("BluemarlinMouse").transform;

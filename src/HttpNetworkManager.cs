@@ -126,8 +126,8 @@ public class HttpNetworkManager : SingletonMono<HttpNetworkManager>
     //HTTP 수행유지
     public void SendKeepAlive(string InUri, Action<string> InSucessedCallback, Action<string> InFailedCallback)
     {
-        IngameCoroutine = SendKeepLogin_Coroutine(InUri, InSucessedCallback, InFailedCallback);
-        StartCoroutine(SendKeepAlive_Coroutine(InUri, InSucessedCallback, InFailedCallback));
+        IngameCoroutine = SendKeepAlive_Coroutine(InUri, InSucessedCallback, InFailedCallback);
+        StartCoroutine(IngameCoroutine);
     }
 
     //HTTP 수행 정지

@@ -64,6 +64,8 @@ public class IntroQRManager : MonoBehaviour
 
         QRCode qrCode = new QRCode(qrGenerator.CreateQrCode(httpval, eccValue, false, false, QRCodeGenerator.EciMode.Default, mHandom));
 
+        // The previous code's texture is no longer shown, so it is released before the new one.
+        if (qrCodeAsBitmap != null) { Destroy(qrCodeAsBitmap); }
         qrCodeAsBitmap = qrCode.GetGraphic(pixelPerModukle, Color.black, Color.white, true);
 
         _rawImage.texture = qrCodeAsBitmap;

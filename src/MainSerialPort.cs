@@ -49,7 +49,7 @@ public class MainSerialPort : MonoBehaviour
 
     /// <summary>
     /// The port opens only if the name is in the list read at Awake. The handler is subscribed on
-    /// every call, however, so each call adds one more forward per message.
+    /// every call, after any earlier subscription is removed, so each message is forwarded once.
     /// </summary>
     public void StartPort(string Port)
     {
@@ -57,6 +57,7 @@ public class MainSerialPort : MonoBehaviour
         {
             onConnectCallback(Port);
         }
+        UnitySerialPort.SerialDataEvent -= new UnitySerialPort.SerialDataEventHandler(UnitySerialPort_SerialDataParseEvent);
         UnitySerialPort.SerialDataEvent += new UnitySerialPort.SerialDataEventHandler(UnitySerialPort_SerialDataParseEvent);
 
     }

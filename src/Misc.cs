@@ -26,15 +26,14 @@ public sealed class Misc {
     /// <param name="byteVal">byte 값</param>
     /// <returns>string 값</returns>
     public static string ByteToString(byte[] byteVal) {
-        // Decodes with Encoding.Default, the platform's default encoding, whereas StringToByte
-        // encodes with UTF-8.
-        return Encoding.Default.GetString( byteVal );
+        // Decodes with UTF-8, the encoding StringToByte encodes with.
+        return Encoding.UTF8.GetString( byteVal );
     }
 
     public static string ByteToString(List<byte> byteVal) {
         // MainSerialPort decodes each board message through this overload, after the list is
         // copied to an array.
-        return Encoding.Default.GetString( byteVal.ToArray() );
+        return Encoding.UTF8.GetString( byteVal.ToArray() );
     }
 
     /// <summary>
@@ -439,7 +438,9 @@ public sealed class Misc {
         try {
             using( var textReader = new StreamReader( InFile ) ) {
                 char[] buffer = new char[InCount];
-                var readCount = textReader.Read( buffer, InStart, InCount );
+                // The first InStart characters of the file are skipped, then InCount are read.
+                textReader.ReadBlock( new char[InStart], 0, InStart );
+                var readCount = textReader.Read( buffer, 0, InCount );
                 textReader.Close();
                 // Only a full read of InCount characters returns text, so InCount 4 on a
                 // three-character file gives null.

@@ -96,6 +96,8 @@ public class ShopManager : MonoBehaviour
         Win_item.SetActive(false);
         Win_Shop.SetActive(true);
         ItemInherence = num;
+        // Back may still be bound to onBackShop from an earlier confirm; this binds it to the inventory.
+        onBackShop();
 
         ItemName.text = name;
         ItemBuyPrice = Price;

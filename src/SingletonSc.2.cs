@@ -50,7 +50,7 @@ where T: SingletonSc<T>
                   
                 }
                //인스턴스를 사용할 준비가 되었다
-               if(instances.Length == 1) { _instance.OnCreated(); }
+               if(instances.Length >= 1) { _instance.OnCreated(); }
              
                 //현재 씬에서 싱글톤 인터페이스 객체가 없다면....경고메세지 출력
                if(_instance == null){

@@ -29,7 +29,8 @@ public class StartSenceManager : MonoBehaviour
 
     [SerializeField] Text IPStr;
 
-    public static string Settingfile = Application.dataPath + @"/../Setting.conf";
+    // Read on use, because the engine does not allow the data path while it constructs the component.
+    public static string Settingfile { get { return Application.dataPath + @"/../Setting.conf"; } }
 
     private const string InternetNotConnectText = "인터넷 연결이 필요합니다.";
     private const string FishNotDataText = "물고기 데이터를 가져오는데 실패하였습니다.";
@@ -133,12 +134,12 @@ public class StartSenceManager : MonoBehaviour
         string dValue = InValue.Replace("[", "").Replace("]", "");
 
         JsonData result = JsonMapper.ToObject(dValue)["ResponseStatusCode"]["Data"];
-        string savetime = (result["timer"] != null) ? (string)result["timer"] : "0";
-        string phone = (result["player"] != null) ? (string)result["player"] : "";
-        string itemtime01 = (result["item01t"] != null) ? (string)result["item01t"] : "0";
-        string itemtime02 = (result["item02t"] != null) ? (string)result["item02t"] : "0";
-        string itemtime03 = (result["item03t"] != null) ? (string)result["item03t"] : "0";
-        string itemtime04 = (result["item04t"] != null) ? (string)result["item04t"] : "0";
+        string savetime = (result.ContainsKey("timer") && result["timer"] != null) ? (string)result["timer"] : "0";
+        string phone = (result.ContainsKey("player") && result["player"] != null) ? (string)result["player"] : "";
+        string itemtime01 = (result.ContainsKey("item01t") && result["item01t"] != null) ? (string)result["item01t"] : "0";
+        string itemtime02 = (result.ContainsKey("item02t") && result["item02t"] != null) ? (string)result["item02t"] : "0";
+        string itemtime03 = (result.ContainsKey("item03t") && result["item03t"] != null) ? (string)result["item03t"] : "0";
+        string itemtime04 = (result.ContainsKey("item04t") && result["item04t"] != null) ? (string)result["item04t"] : "0";
 
         if (Misc.StringToInt(itemtime01) != 0)
         {
@@ -248,6 +249,12 @@ public class StartSenceManager : MonoBehaviour
                 {
                     down.value = www.progress;
                     yield return new WaitForSeconds(0.1f);
+                }
+                // A failed or cut-off download leaves the old package in place.
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    CountT.text = InternetNotConnectText;
+                    yield break;
                 }
                 string path = string.Format("{0}/../../../../Download/{1}", Application.persistentDataPath, Util.download_filename);
                 File.Delete(path);

@@ -58,12 +58,15 @@ public class UDPReceiver : MonoBehaviour
         }
         string returnData = Encoding.UTF8.GetString(receiveBytes);
 
-        messageQueue.Enqueue(returnData);
+        lock (messageQueue)
+            messageQueue.Enqueue(returnData);
         BeginReceive();
     }
 
     void Update()
     {
+        // The receive callback runs on another thread, so both sides take the queue's lock.
+        lock (messageQueue)
         if (messageQueue.Count > 0)
         {
             string message = messageQueue.Dequeue();
@@ -91,9 +94,9 @@ public class UDPReceiver : MonoBehaviour
 
             if (timermanager.timeset > 0)
             {
-                if (SingletonSc<UserInfo>.instance.Imei == Misc.StringToInt((string)result[0]["m"]))
+                if (SingletonSc<UserInfo>.instance.Imei == Misc.StringToInt(result[0]["m"].ToString()))
                 {
-                    if (TextVal.Substring(0, 2).Equals("VB"))
+                    if (TextVal.StartsWith("VB"))
                     {
                         Pvalue = Misc.StringToInt(TextVal.Substring(2, 2));
                         SerialScenarioManager.GetStart(Pvalue);
@@ -121,7 +124,7 @@ public class UDPReceiver : MonoBehaviour
                 {
                     string NewStr = "(" + (string)result[0]["p"] + ")";
 
-                    int imei = Misc.StringToInt((string)result[0]["m"]);
+                    int imei = Misc.StringToInt(result[0]["m"].ToString());
                     switch (imei)
                     {
                         case 901:
@@ -258,9 +261,9 @@ public class UDPReceiver : MonoBehaviour
                 }
             }
         }
-        catch
+        catch (System.Exception e)
         {
-            Debug.Log("Not Json");
+            Debug.Log(e);
         }
         yield return null;
     }
@@ -295,5 +298,6 @@ public class UDPReceiver : MonoBehaviour
     void OnDestroy()
     {
         udpClient.Close();
+        cli.Close();
     }
 }

@@ -49,7 +49,7 @@ public class WaterEffect : MonoBehaviour
             }
            else if(scenario == 2)
             {
-                m_fDestoyTime -= Time.unscaledDeltaTime;
+                m_fDestoyTime -= Time.fixedUnscaledDeltaTime;
                 if (m_fDestoyTime <= 0)
                 {
                     scenario = 3;

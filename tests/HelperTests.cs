@@ -56,6 +56,7 @@ public class HelperTests
         File.WriteAllText(file, "abc");
         Assert.Equal("ab", Misc.GetReadFileStringCount(file, 0, 2));
         Assert.Null(Misc.GetReadFileStringCount(file, 0, 4));
+        Assert.Equal("bc", Misc.GetReadFileStringCount(file, 1, 2));
         Assert.Equal("é!", Misc.ByteToString(Misc.StringToByte("é!")));
         Assert.Equal(new[] { 1, 2 }, Misc.JsonHelper.FromJson<int>(Misc.JsonHelper.ToJson(new[] { 1, 2 })));
         string ip = Misc.NetworkHelper.GetMyIpAddress();

@@ -52,6 +52,19 @@ public class JobTests
             Assert.Equal("2", Flag(game));
             Assert.Contains("'wPad_install.apk'", game.Text("Canvas/CountT"));
         }
+        using (var game = new Game())
+        {
+            string package = Path.Combine(game.Root, "Download", "wPad_install.apk");
+            Directory.CreateDirectory(Path.GetDirectoryName(package));
+            File.WriteAllText(package, "old package");
+            game.Server.Command("version 2.0");
+            game.Server.Command("fail file");
+            SceneManager.LoadScene(Player.Scenes.Start);
+            game.Wait(() => game.Text("Canvas/CountT") == "인터넷 연결이 필요합니다.", 30);
+            game.Run(12f);
+            Assert.False(EngineHost.QuitRequested);
+            Assert.Equal("old package", File.ReadAllText(package));
+        }
     }
 
     [Fact]
@@ -97,7 +110,11 @@ public class JobTests
                 Assert.Equal(5401, (int)json["isei"]);
                 Assert.Equal(7, (int)json["imei"]);
             }
-            Assert.True(Game.Field<RawImage>(qr, "_rawImage").texture.width > 0);
+            var first = Game.Field<RawImage>(qr, "_rawImage").texture;
+            Assert.True(first.width > 0);
+            game.Run(40f);
+            Assert.NotSame(first, Game.Field<RawImage>(qr, "_rawImage").texture);
+            Assert.True(first == null);
 
             game.Run(2f);
             game.Server.Command("login " + Game.Phone);
@@ -141,6 +158,18 @@ public class JobTests
             game.Wait(() => game.Scene == "01 intro", 20);
             Assert.Equal("(MT1F)(MT2F)(LP1F)(LP2F)(LP3F)", game.BoardReceived("(LP3F)"));
             Assert.Null(SingletonSc<UserInfo>.instance.UserPhone);
+
+            var http = SingletonMono<HttpNetworkManager>.instance;
+            int pings = 0;
+            http.LoginOn = false;
+            http.SendKeepAlive("https://store-a.example/APi/iocpc.php", _ => pings++, null);
+            game.Run(2f);
+            http.StopKeepAlive();
+            game.Run(0.5f);
+            int stopped = pings;
+            game.Run(3f);
+            Assert.InRange(stopped, 1, 3);
+            Assert.Equal(stopped, pings);
         }
     }
 
@@ -256,9 +285,12 @@ public class JobTests
             game.Login();
             game.Pay(10000);
             game.Click("Panel/Win_base/ReSerial");
+            MainSerialPort.Instance.StartPort(SingletonSc<UserInfo>.instance.Port);
             game.Run(1.5f);
             game.Board.Write("(BT4P)");
             Assert.True(game.Paced(() => game.Server.BoardMessages.Contains("7: (BT4P")));
+            game.Paced(() => false, 1f);
+            Assert.Single(game.Server.BoardMessages, "7: (BT4P");
             var from = new IPEndPoint(IPAddress.Any, 0);
             host.Client.ReceiveTimeout = 3000;
             Assert.Equal("[{\"m\":7,\"p\":\"(BT4P\"}]", Encoding.UTF8.GetString(host.Receive(ref from)));

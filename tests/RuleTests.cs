@@ -239,12 +239,13 @@ public class RuleTests
     public void EncryptionExtensions_round_trip_and_a_wrong_key_gives_0()
     {
         Game.ResetEngine();
-        EncryptionExtensions.MakeRSAEncyption();
+        string first = EncryptionExtensions.MakeRSAEncyption();
         string cipher = EncryptionExtensions.RSAEncyption("machine 7", PlayerPrefs.GetString("0"));
-        Assert.Equal("machine 7", EncryptionExtensions.RSADecryption(cipher, PlayerPrefs.GetString("1")));
-        string first = PlayerPrefs.GetString("1");
-        EncryptionExtensions.MakeRSAEncyption();
+        Assert.Equal("machine 7", EncryptionExtensions.RSADecryption(cipher, first));
         Assert.NotEqual(first, PlayerPrefs.GetString("1"));
-        Assert.Equal("0", EncryptionExtensions.RSADecryption(cipher, PlayerPrefs.GetString("1")));
+        Assert.DoesNotContain("<D>", PlayerPrefs.GetString("0"));
+        string second = EncryptionExtensions.MakeRSAEncyption();
+        Assert.NotEqual(first, second);
+        Assert.Equal("0", EncryptionExtensions.RSADecryption(cipher, second));
     }
 }

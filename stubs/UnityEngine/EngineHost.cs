@@ -157,6 +157,7 @@ namespace UnityEngine
                 destroyQueue.Remove(d);
                 if (d.obj is GameObject go) DestroyNow(go);
                 else if (d.obj is Component c && !c.destroyed) DestroyComponent(c);
+                else d.obj.destroyed = true;
             }
             if (TouchFrames > 0) TouchFrames--;
         }

@@ -66,6 +66,9 @@ namespace UnityEngine
 
         public byte[] bytes { get { return task.IsCompletedSuccessfully ? task.Result : new byte[0]; } }
 
+        /// <summary>Null while running or after success; else why the request failed.</summary>
+        public string error { get { return task.IsCanceled ? "Request timeout" : task.IsFaulted ? task.Exception.GetBaseException().Message : null; } }
+
         public void Dispose() { }
     }
 

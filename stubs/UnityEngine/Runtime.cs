@@ -18,6 +18,8 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get { return deltaTime; } }
+        /// <summary>FixedUpdate runs once a frame here, so its step is the frame's.</summary>
+        public static float fixedUnscaledDeltaTime { get { return EngineHost.FrameTime; } }
         public static float time { get { return (float)timeValue; } }
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
