@@ -78,7 +78,6 @@ public class CrashReporter : SingletonMono< CrashReporter >
 
     public void UserCrash(string message)
     {
-        var time = DateTime.Now;
         string logs = CrashLog.GetLastLogs( 10, " -> " );
 
         string msg = message + " <- " + Environment.StackTrace.Replace("\n", " <- ") + " [Log]: " + logs;

@@ -2284,21 +2284,21 @@ public class FishingManager : MonoBehaviour
     public void TestPlus2()
     {
         Line2float += 0.1f;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 
     public void TestPlus3()
     {
         Line2float += 1;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 
     public void TestPlus4()
     {
         Line2float += 0.01f;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 
@@ -2311,21 +2311,21 @@ public class FishingManager : MonoBehaviour
     public void TestMinus2()
     {
         Line2float -= 0.1f;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 
     public void TestMinus3()
     {
         Line2float -= 1;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 
     public void TestMinus4()
     {
         Line2float -= 0.01f;
-        Line2float = (float)Math.Round((double)Line2float, 2);
+        Line2float = (float)Math.Round(Line2float, 2);
         Line2Text.text = Line2float.ToString("F2");
     }
 

@@ -39,6 +39,6 @@ public class Puferfish : MonoBehaviour
             Water.GetComponent<WaterEffect>().WaterEffecter(2); 
             yield return Misc.YieldInstructionCache.WaitForSeconds(3.5f); 
             Move = false; 
-            FishingManager.GetComponent<FishingManager>().LoopPufferfish(); 
+            FishingManager.LoopPufferfish(); 
         }
 }

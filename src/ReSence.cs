@@ -34,38 +34,38 @@ public class ReSence : MonoBehaviour {
         string SaveTime;
         // A missing key or a JSON null falls back to "0", or to an empty phone number, which the
         // checks below treat as nothing running.
-        if (((JsonData)DataResult).ContainsKey("timer") && ((JsonData)DataResult)["timer"] != null)
-            SaveTime = (string)((JsonData)DataResult)["timer"];
+        if (DataResult.ContainsKey("timer") && DataResult["timer"] != null)
+            SaveTime = (string)DataResult["timer"];
         else
             SaveTime = "0";
 
         string PlayUserphone;
-        if (((JsonData)DataResult).ContainsKey("player") && ((JsonData)DataResult)["player"] != null)
-            PlayUserphone = (string)((JsonData)DataResult)["player"];
+        if (DataResult.ContainsKey("player") && DataResult["player"] != null)
+            PlayUserphone = (string)DataResult["player"];
         else
             PlayUserphone = "";
 
         string ItemType;
-        if (((JsonData)DataResult).ContainsKey("item01t") && ((JsonData)DataResult)["item01t"] != null)
-            ItemType = (string)((JsonData)DataResult)["item01t"];
+        if (DataResult.ContainsKey("item01t") && DataResult["item01t"] != null)
+            ItemType = (string)DataResult["item01t"];
         else
             ItemType = "0";
 
         string ItemType2;
-        if (((JsonData)DataResult).ContainsKey("item02t") && ((JsonData)DataResult)["item02t"] != null)
-            ItemType2 = (string)((JsonData)DataResult)["item02t"];
+        if (DataResult.ContainsKey("item02t") && DataResult["item02t"] != null)
+            ItemType2 = (string)DataResult["item02t"];
         else
             ItemType2 = "0";
 
         string ItemType3;
-        if (((JsonData)DataResult).ContainsKey("item03t") && ((JsonData)DataResult)["item03t"] != null)
-            ItemType3 = (string)((JsonData)DataResult)["item03t"];
+        if (DataResult.ContainsKey("item03t") && DataResult["item03t"] != null)
+            ItemType3 = (string)DataResult["item03t"];
         else
             ItemType3 = "0";
 
         string ItemType4;
-        if (((JsonData)DataResult).ContainsKey("item04t") && ((JsonData)DataResult)["item04t"] != null)
-            ItemType4 = (string)((JsonData)DataResult)["item04t"];
+        if (DataResult.ContainsKey("item04t") && DataResult["item04t"] != null)
+            ItemType4 = (string)DataResult["item04t"];
         else
             ItemType4 = "0";
         //여기서 아이템을 있는지 조사한다.

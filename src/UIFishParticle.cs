@@ -56,23 +56,23 @@ public class UIFishParticle : MonoBehaviour
 		FireWork_12Red = Misc.FindChild(this.transform,"FireWork_12/Spark_Red/Square_Red") ;
 		FireWork_6Red = Misc.FindChild(this.transform,"FireWork_6/Spark_Red/Spark_Red/Spark_Red") ;
 
-		Spark_White = Resources.Load<Texture2D>("Effect/Spark_White") as Texture2D ;
-		Spark_Yellow = Resources.Load<Texture2D>("Effect/Spark_Yellow") as Texture2D ;
+		Spark_White = Resources.Load<Texture2D>("Effect/Spark_White") ;
+		Spark_Yellow = Resources.Load<Texture2D>("Effect/Spark_Yellow") ;
 		_renderer_Spark_purple = Misc.FindChild<Renderer>(this.transform,"Spark_purple") ;
-		Square2_White = Resources.Load<Texture2D>("Effect/Square2_White") as Texture2D ;
-		Square2_Yellow = Resources.Load<Texture2D>("Effect/Square2_Yellow") as Texture2D ;
+		Square2_White = Resources.Load<Texture2D>("Effect/Square2_White") ;
+		Square2_Yellow = Resources.Load<Texture2D>("Effect/Square2_Yellow") ;
 		_renderer_Spark_Square_purple = Misc.FindChild<Renderer>(this.transform,"Spark_Square_purple") ;
-		Effect_light1 = Resources.Load<Texture2D>("Effect/light1") as Texture2D ;
-		Effect_light2 = Resources.Load<Texture2D>("Effect/light0") as Texture2D ;
+		Effect_light1 = Resources.Load<Texture2D>("Effect/light1") ;
+		Effect_light2 = Resources.Load<Texture2D>("Effect/light0") ;
 		_renderer_Flare_Circle_light = Misc.FindChild<Renderer>(this.transform,"Flare_Circle_light") ;
 		
-		Effect_Flare_Circle_Green = Resources.Load<Texture2D>("Effect/Flare_Circle_Green") as Texture2D ;
-		Effect_Flare_Circle_Blue = Resources.Load<Texture2D>("Effect/Flare_Circle_Blue") as Texture2D ;
-		Effect_Flare_Circle_Red = Resources.Load<Texture2D>("Effect/Flare_Circle_Red") as Texture2D ;
+		Effect_Flare_Circle_Green = Resources.Load<Texture2D>("Effect/Flare_Circle_Green") ;
+		Effect_Flare_Circle_Blue = Resources.Load<Texture2D>("Effect/Flare_Circle_Blue") ;
+		Effect_Flare_Circle_Red = Resources.Load<Texture2D>("Effect/Flare_Circle_Red") ;
 		_renderer_Flare_Circle_purple = Misc.FindChild<Renderer>(this.transform,"Flare_Circle_purple") ;
-		Spark_Green_Spark_Green = Resources.Load<Texture2D>("Effect/Spark_Green") as Texture2D ;
-		Spark_Blue_Spark_Blue = Resources.Load<Texture2D>("Effect/Spark_Blue") as Texture2D ;
-		Spark_Red_Spark_Red = Resources.Load<Texture2D>("Effect/Spark_Red") as Texture2D ;
+		Spark_Green_Spark_Green = Resources.Load<Texture2D>("Effect/Spark_Green") ;
+		Spark_Blue_Spark_Blue = Resources.Load<Texture2D>("Effect/Spark_Blue") ;
+		Spark_Red_Spark_Red = Resources.Load<Texture2D>("Effect/Spark_Red") ;
 		_renderer_FireWork_12_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_12/Spark_Red") ;
        	_renderer_FireWork_12_Spark_Red_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_12/Spark_Red/Spark_Red") ;
        	_renderer_FireWork_6_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_6/Spark_Red") ;
@@ -81,9 +81,9 @@ public class UIFishParticle : MonoBehaviour
         _renderer_FireWork_1_Spark_White = Misc.FindChild<Renderer>(this.transform,"FireWork_1/Spark_White") ;
       	_renderer_FireWork_1_Spark_White_Spark_White = Misc.FindChild<Renderer>(this.transform,"FireWork_1/Spark_White/Spark_White") ;
        	_renderer_FireWork_1_Spark_White_Spark_White_Spark_White = Misc.FindChild<Renderer>(this.transform,"FireWork_1/Spark_White/Spark_White/Spark_White") ;
-        Effect_Square2_Green = Resources.Load<Texture2D>("Effect/Square2_Green") as Texture2D ;
-       	Effect_Square2_Blue = Resources.Load<Texture2D>("Effect/Square2_Blue") as Texture2D ;
-       	Effect_Square2_Red = Resources.Load<Texture2D>("Effect/Square2_Red") as Texture2D ;
+        Effect_Square2_Green = Resources.Load<Texture2D>("Effect/Square2_Green") ;
+       	Effect_Square2_Blue = Resources.Load<Texture2D>("Effect/Square2_Blue") ;
+       	Effect_Square2_Red = Resources.Load<Texture2D>("Effect/Square2_Red") ;
 		_renderer_FireWork_12_Spark_Red_Square_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_12/Spark_Red/Square_Red") ;
 	}
 

@@ -48,6 +48,6 @@ public class Whale : MonoBehaviour
         Move = false; 
 
         yield return Misc.YieldInstructionCache.WaitForSeconds(0.5f);
-        FishingManager.GetComponent<FishingManager>().LoopWhale(); 
+        FishingManager.LoopWhale(); 
     }
 }
