@@ -30,7 +30,7 @@ public class FishingManager : MonoBehaviour
     public bool Fishing;
 
     GameObject WhaleObj;
-    GameObject BlackHeadiObj;
+    GameObject BlackheadObj;
     GameObject NumagareiObj;
 
     GameObject MantarayObj;
@@ -635,7 +635,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -651,7 +651,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -690,7 +690,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -706,7 +706,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -744,7 +744,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -760,7 +760,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -782,14 +782,14 @@ public class FishingManager : MonoBehaviour
     #region QuestingBlackhead 黑鯛
     void FishingBlackhead()
     {
-        if (BlackHeadiObj == null)
+        if (BlackheadObj == null)
         {
             Addressables.InstantiateAsync("Prefabs/Blackhead_seabream").Completed += (obj) =>
             {
-                BlackHeadiObj = obj.Result;
-                BlackHeadiObj.transform.SetParent(FishList.transform, false);
-                BlackHeadiObj.name = "BlackHead";
-                FishObj_Loop = BlackHeadiObj.transform.Find("landing_Blackhead_seabream_LOOP").transform;
+                BlackheadObj = obj.Result;
+                BlackheadObj.transform.SetParent(FishList.transform, false);
+                BlackheadObj.name = "BlackHead";
+                FishObj_Loop = BlackheadObj.transform.Find("landing_Blackhead_seabream_LOOP").transform;
                 FishObj_JNT = FishObj_Loop.Find("Blackhead_seabream:JNT").transform;
                 SubLine.GetComponent<RopeManager>().EndPoint = GameObject.FindWithTag("blackheadMouse").transform;
                 LineTarget.GetComponent<LineControl>().LowPostion = 14.25f;
@@ -798,14 +798,14 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
         {
-            BlackHeadiObj.SetActive(true);
+            BlackheadObj.SetActive(true);
 
-            FishObj_Loop = BlackHeadiObj.transform.Find("landing_Blackhead_seabream_LOOP").transform;
+            FishObj_Loop = BlackheadObj.transform.Find("landing_Blackhead_seabream_LOOP").transform;
             FishObj_JNT = FishObj_Loop.Find("Blackhead_seabream:JNT").transform;
             SubLine.GetComponent<RopeManager>().EndPoint = GameObject.FindWithTag("blackheadMouse").transform;
             LineTarget.GetComponent<LineControl>().LowPostion = 14.25f;
@@ -814,7 +814,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -858,7 +858,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -874,7 +874,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.2f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -912,7 +912,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -928,7 +928,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -965,7 +965,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -981,7 +981,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1040,7 +1040,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else
         {
@@ -1061,7 +1061,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             }
             else
             {
@@ -1080,7 +1080,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             }
         }
     }
@@ -1142,7 +1142,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -1159,7 +1159,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1219,7 +1219,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else
         {
@@ -1235,7 +1235,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1287,7 +1287,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -1303,7 +1303,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1342,7 +1342,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -1359,7 +1359,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1399,7 +1399,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -1416,7 +1416,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
     public void LoopBlueMarlin()
@@ -1455,7 +1455,7 @@ public class FishingManager : MonoBehaviour
                 SetSubRope(3, 3.3f);
                 CameraY.transform.position = new Vector3(600, 0, 4);
 
-                StartCoroutine(setporotcal());
+                StartCoroutine(setprotocol());
             };
         }
         else
@@ -1472,7 +1472,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1530,7 +1530,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else
         {
@@ -1543,7 +1543,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -1604,7 +1604,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else if (WhaleLevel == 2)
         {
@@ -1621,7 +1621,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else if (WhaleLevel == 3)
         {
@@ -1638,7 +1638,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
         else if (WhaleLevel == 4)
         {
@@ -1655,7 +1655,7 @@ public class FishingManager : MonoBehaviour
             SetSubRope(3, 3.3f);
             CameraY.transform.position = new Vector3(600, 0, 4);
 
-            StartCoroutine(setporotcal());
+            StartCoroutine(setprotocol());
         }
     }
 
@@ -2151,7 +2151,7 @@ public class FishingManager : MonoBehaviour
     {
         FishObj_JNT.GetComponent<Rigidbody>().useGravity = false;
         FishObj_JNT.GetComponent<Blackhead>().SetPos();
-        Addressables.ReleaseInstance(BlackHeadiObj);
+        Addressables.ReleaseInstance(BlackheadObj);
         Water.SetActive(false);
         Line.GetComponent<RopeManager>().ResetRope();
         IsFishing = false;
@@ -2339,7 +2339,7 @@ public class FishingManager : MonoBehaviour
     {
         FishObj_JNT.GetComponent<Rigidbody>().drag = 0.8f;
     }
-    IEnumerator setporotcal()
+    IEnumerator setprotocol()
     {
         SingletonMono<UnitySerialPort>.instance.OnSendSerialData("(LP1F)");
         yield return Misc.YieldInstructionCache.WaitForSeconds(0.1f);

@@ -72,19 +72,19 @@ public class HttpNetworkManager : SingletonMono<HttpNetworkManager>
 
                 if (data6 != 0)
                 {
-                    if (SingletonSc<UserInfo>.instance.SavteItemType == 1)
+                    if (SingletonSc<UserInfo>.instance.SaveItemType == 1)
                     {
                         WebFormData.AddField(callitem1Post, data6.ToString());
                     }
-                    if (SingletonSc<UserInfo>.instance.SavteItemType == 2)
+                    if (SingletonSc<UserInfo>.instance.SaveItemType == 2)
                     {
                         WebFormData.AddField(callitem2Post, data6.ToString());
                     }
-                    if (SingletonSc<UserInfo>.instance.SavteItemType == 3)
+                    if (SingletonSc<UserInfo>.instance.SaveItemType == 3)
                     {
                         WebFormData.AddField(callitem3Post, data6.ToString());
                     }
-                    if (SingletonSc<UserInfo>.instance.SavteItemType == 4)
+                    if (SingletonSc<UserInfo>.instance.SaveItemType == 4)
                     {
                         WebFormData.AddField(callitem4Post, data6.ToString());
                     }
@@ -94,7 +94,7 @@ public class HttpNetworkManager : SingletonMono<HttpNetworkManager>
         using (UnityWebRequest www = UnityWebRequest.Post(uri, WebFormData))
         {
             www.downloadHandler = new DownloadHandlerBuffer();
-            www.SetRequestHeader(Header_ISEI, SingletonSc<UserInfo>.instance.StroeCode);
+            www.SetRequestHeader(Header_ISEI, SingletonSc<UserInfo>.instance.StoreCode);
             www.SetRequestHeader(Header_IMEI, Convert.ToString(SingletonSc<UserInfo>.instance.Imei));
             www.SetRequestHeader(Header_TimeStamp, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
             www.SetRequestHeader(Header_IPAddress, MachineIP);

@@ -38,13 +38,13 @@ public class IntroQRManager : MonoBehaviour
     public void CreateQRCode()
     {
         shaval = null;
-        shaval = EncryptString($"{{\"isei\":{SingletonSc<UserInfo>.instance.StroeCode},\"imei\":{Machinval},\"time\":\"{Timenval}\",\"ipad\":\"{IPnval}\"}}", "<QR_ENCRYPTION_PASSWORD>");
+        shaval = EncryptString($"{{\"isei\":{SingletonSc<UserInfo>.instance.StoreCode},\"imei\":{Machinval},\"time\":\"{Timenval}\",\"ipad\":\"{IPnval}\"}}", "<QR_ENCRYPTION_PASSWORD>");
 
         shaval = shaval.Replace("&", "%26");
         shaval = shaval.Replace("+", "%2B");
         shaval = shaval.Replace("=", "%3D");
 
-        httpval = $"https://{SingletonSc<UserInfo>.instance.StroeHttp}/eWallet_mobile/qr_forwarding_proc.php?mhm={shaval}";
+        httpval = $"https://{SingletonSc<UserInfo>.instance.StoreHttp}/eWallet_mobile/qr_forwarding_proc.php?mhm={shaval}";
     }
 
     public void OnGenerateQRCode()
@@ -59,14 +59,14 @@ public class IntroQRManager : MonoBehaviour
         QRCodeGenerator qrGenerator = new QRCodeGenerator();
         QRCodeGenerator.ECCLevel eccValue = QRCodeGenerator.ECCLevel.M;
 
-        int pixelPerModukle = 18;
-        int mHandom = mersenneTwister.Next(11, 14);
+        int pixelsPerModule = 18;
+        int requestedVersion = mersenneTwister.Next(11, 14);
 
-        QRCode qrCode = new QRCode(qrGenerator.CreateQrCode(httpval, eccValue, false, false, QRCodeGenerator.EciMode.Default, mHandom));
+        QRCode qrCode = new QRCode(qrGenerator.CreateQrCode(httpval, eccValue, false, false, QRCodeGenerator.EciMode.Default, requestedVersion));
 
         // The previous code's texture is no longer shown, so it is released before the new one.
         if (qrCodeAsBitmap != null) { Destroy(qrCodeAsBitmap); }
-        qrCodeAsBitmap = qrCode.GetGraphic(pixelPerModukle, Color.black, Color.white, true);
+        qrCodeAsBitmap = qrCode.GetGraphic(pixelsPerModule, Color.black, Color.white, true);
 
         _rawImage.texture = qrCodeAsBitmap;
     }

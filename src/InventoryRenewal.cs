@@ -12,12 +12,12 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
     public int Inherence;
     public bool itemuse;
     public float itemtime;
-    bool startSwtich = false;
+    bool startSwitch = false;
 
     public void StartItemTime()
     {
         itemtime = SingletonSc<UserInfo>.instance.SaveItemTime;
-        Inherence = SingletonSc<UserInfo>.instance.SavteItemType;
+        Inherence = SingletonSc<UserInfo>.instance.SaveItemType;
     }
 
     public void MainStart()
@@ -33,7 +33,7 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
             ItemUseText.GetComponent<Text>().text = $"<color=red>대기중</color>";
             ItemTextManager.GetComponent<InventoryText>().ItemSetText(Inherence);
         }
-        startSwtich = true;
+        startSwitch = true;
     }
 
     void Update()
@@ -46,7 +46,7 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
         {
             if (itemuse == true)
             {
-                if (startSwtich == true)
+                if (startSwitch == true)
                 {
                     itemuse = false;
                     GameObject.Find("InventoryText").gameObject.GetComponent<InventoryText>().StartText = false;
@@ -65,7 +65,7 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
 
     public void InventoryUpdate()
     {
-        HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "get_itemList", null, null, onCallbackSucessedSerial, onCallbackFailedSerial);
+        HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "get_itemList", null, null, onCallbackSucessedSerial, onCallbackFailedSerial);
     }
     void onCallbackSucessedSerial(string InValue)
     {
@@ -100,7 +100,7 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
 
     void onCallbackSucessedItemUse(string InValue)
     {
-        HttpNetworkManager.instance.SendOnceValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "null", "0", onCallbackSucessedNum, onCallbackFailedSerial);
+        HttpNetworkManager.instance.SendOnceValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "null", "0", onCallbackSucessedNum, onCallbackFailedSerial);
     }
 
     void onCallbackFailedSerial(string InValue)
@@ -118,28 +118,28 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
     {
         if (ItemInherence == 1)
         {
-            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
+            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
             itemtime = 3600;
             itemuse = true;
             SingletonSc<UserInfo>.instance.SetItemType = 1;
         }
         else if (ItemInherence == 2)
         {
-            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
+            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
             itemtime = 3600;
             itemuse = true;
             SingletonSc<UserInfo>.instance.SetItemType = 2;
         }
         else if (ItemInherence == 3)
         {
-            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
+            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
             itemtime = 3600;
             itemuse = true;
             SingletonSc<UserInfo>.instance.SetItemType = 3;
         }
         else if (ItemInherence == 4)
         {
-            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
+            HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "item_use", ItemInherence.ToString(), null, onCallbackSucessedItemUse, onCallbackFailedSerial);
             itemtime = 3600;
             itemuse = true;
             SingletonSc<UserInfo>.instance.SetItemType = 4;
@@ -159,6 +159,6 @@ public class InventoryRenewal : SingletonMono<InventoryRenewal>
             ItemUseText.GetComponent<Text>().text = $"<color=red>대기중</color>";
             ItemTextManager.GetComponent<InventoryText>().ItemSetText(ItemInherence);
         }
-        startSwtich = true;
+        startSwitch = true;
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LineControl : MonoBehaviour
 {
-    private bool VecterMove;
+    private bool VectorMove;
 
     [HideInInspector]
     public bool Ispostion;
@@ -15,7 +15,7 @@ public class LineControl : MonoBehaviour
     {
         Ispostion = true;
         FirstSet = false;
-        VecterMove = false;
+        VectorMove = false;
         CanMove = false;
     }
 
@@ -39,12 +39,12 @@ public class LineControl : MonoBehaviour
 
             if (CanMove)
             {
-                if (VecterMove)
+                if (VectorMove)
                 {
                     GetComponent<Transform>().position = Vector3.Lerp(transform.position, new Vector3(600.5f, LowPostion, LineTargetSpeed), Time.deltaTime);
                     if (GetComponent<Transform>().position.x > 600.4f)
                     {
-                        VecterMove = false;
+                        VectorMove = false;
                     }
                     return;
                 }
@@ -54,7 +54,7 @@ public class LineControl : MonoBehaviour
 
                     if (GetComponent<Transform>().position.x < 599.6f)
                     {
-                        VecterMove = true;
+                        VectorMove = true;
                     }
                 }
 

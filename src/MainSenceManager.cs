@@ -27,17 +27,17 @@ public class MainSenceManager : MonoBehaviour
     private void Awake()
     {
         MachinNum.text = Misc.ToConvert<string>(SingletonSc<UserInfo>.instance.Imei, "");
-        string valuew = SingletonSc<UserInfo>.instance.UserPhone.Substring(7);
-        NickName.text = valuew;
+        string phoneTail = SingletonSc<UserInfo>.instance.UserPhone.Substring(7);
+        NickName.text = phoneTail;
         IsInternetError = false;
         IsInventoryOn = false;
     }
 
     void Start()
     {
-        string Data = $"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php";
+        string Url = $"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php";
 
-        SingletonMono<HttpNetworkManager>.instance.SendKeepAlive(Data, onCallbackSucessedSerial, onCallbackFailedSerial);
+        SingletonMono<HttpNetworkManager>.instance.SendKeepAlive(Url, onCallbackSucessedSerial, onCallbackFailedSerial);
         SingletonMono<InventoryRenewal>.instance.InventoryUpdate();
 
         System.Net.IPAddress[] localIps = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName()).AddressList;
@@ -76,8 +76,8 @@ public class MainSenceManager : MonoBehaviour
             {
                 TimePlusSet(int.Parse(usedMoney));
 
-                string Value = $"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php";
-                SingletonMono<HttpNetworkManager>.instance.SendOnceValue(Value, "insert_success", usedMhid, onCallbackSucessedSerial, onCallbackFailedSerial);
+                string Url = $"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php";
+                SingletonMono<HttpNetworkManager>.instance.SendOnceValue(Url, "insert_success", usedMhid, onCallbackSucessedSerial, onCallbackFailedSerial);
             }
 
             for (int i = 1; i < 5; i++)
@@ -145,8 +145,8 @@ public class MainSenceManager : MonoBehaviour
             }
         }
 
-        string Data = $"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php";
-        SingletonMono<HttpNetworkManager>.instance.SendOnceValue(Data, "null", "0", onCallbackSucessedSerial, onCallbackFailedSerial);
+        string Url = $"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php";
+        SingletonMono<HttpNetworkManager>.instance.SendOnceValue(Url, "null", "0", onCallbackSucessedSerial, onCallbackFailedSerial);
 
         IsInventoryOn = true;
         Win_base.SetActive(false);

@@ -66,7 +66,7 @@ public class MainSerialPort : MonoBehaviour
     {
         // The message text goes out as one request to the same endpoint the boot check uses;
         // failures are only logged.
-        SingletonMono<HttpNetworkManager>.instance.SendOnceValue($"https://{ SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php",
+        SingletonMono<HttpNetworkManager>.instance.SendOnceValue($"https://{ SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php",
         InValue, "0", onCallbackSucessedSerial, onCallbackFailedSerial);
     }
 
@@ -91,7 +91,7 @@ public class MainSerialPort : MonoBehaviour
             var val = Misc.ByteToString(data);
 
             Debug.Log("IO => PC :" + val);
-                SingletonSc<UserInfo>.instance.SetReceiveSerail = val;
+                SingletonSc<UserInfo>.instance.SetReceiveSerial = val;
             onSendSerialValue(val);
         }
     }

@@ -20,7 +20,7 @@ public class ReSence : MonoBehaviour {
     public void CheckTime()
     {
 
-        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue($"https://{ SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php",
+        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue($"https://{ SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php",
             "boot", null, null, onCallbackSucessedCheckTime, onCallbackFailedCheckTime);
     }
 

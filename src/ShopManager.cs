@@ -235,7 +235,7 @@ public class ShopManager : MonoBehaviour
             {
                 if (i == ItemInherence)
                 {
-                    HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "item_buy", ItemInherence.ToString(), Num.ToString(), onCallbackSucessedItemBuy, onCallbackFailedSerial);
+                    HttpNetworkManager.instance.SendFunctionValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "item_buy", ItemInherence.ToString(), Num.ToString(), onCallbackSucessedItemBuy, onCallbackFailedSerial);
                 }
             }
         }
@@ -254,7 +254,7 @@ public class ShopManager : MonoBehaviour
 
     void onCallbackSucessedItemBuy(string InValue)
     {
-        HttpNetworkManager.instance.SendOnceValue($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", "null", "0", onCallbackSucessedSerial, onCallbackFailedSerial);
+        HttpNetworkManager.instance.SendOnceValue($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", "null", "0", onCallbackSucessedSerial, onCallbackFailedSerial);
     }
     void onCallbackSucessedSerial(string InValue)
     {
@@ -265,8 +265,8 @@ public class ShopManager : MonoBehaviour
             if (k == ItemInherence)
             {
                 GameObject Invenobject = GameObject.Find("Panel").transform.Find("Win_item").transform.Find("Item_Space" + k).gameObject;
-                string name = (string)collect["item0" + k];
-                Invenobject.GetComponent<InventoryData>().ItemSetNum(int.Parse(name));
+                string count = (string)collect["item0" + k];
+                Invenobject.GetComponent<InventoryData>().ItemSetNum(int.Parse(count));
             }
         }
         ItemBuyObj.SetActive(false);

@@ -69,7 +69,7 @@ public class StartSenceManager : MonoBehaviour
 
     public void HttpVersionCheck()
     {
-        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StroeHttp + "/wPad/files/version.php", "notthing",
+        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StoreHttp + "/wPad/files/version.php", "notthing",
         null,
         null,
         onCallbackSucessedSerial, onCallbackFailedSerial);
@@ -77,7 +77,7 @@ public class StartSenceManager : MonoBehaviour
 
     public void HttpGetFishData()
     {
-        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StroeHttp + "/APi/iocpc.php", "get_fish_list",
+        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StoreHttp + "/APi/iocpc.php", "get_fish_list",
         null,
         null,
         onCallbackSucessedFish, onCallbackFailedFish);
@@ -124,7 +124,7 @@ public class StartSenceManager : MonoBehaviour
 
     public void CheckTime()
     {
-        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StroeHttp + "/APi/iocpc.php", "boot",
+        SingletonMono<HttpNetworkManager>.instance.SendFunctionValue("https://" + SingletonSc<UserInfo>.instance.StoreHttp + "/APi/iocpc.php", "boot",
             null,
             null,
             onCallbackSucessedCheckTime, onCallbackFailedCheckTime);

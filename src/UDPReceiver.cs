@@ -78,7 +78,7 @@ public class UDPReceiver : MonoBehaviour
         if (SingletonSc<UserInfo>.instance.ReceiveSerial.Equals("0") == false)
         {
             send_btn_Click(SingletonSc<UserInfo>.instance.ReceiveSerial);
-            SingletonSc<UserInfo>.instance.SetReceiveSerail = "0";
+            SingletonSc<UserInfo>.instance.SetReceiveSerial = "0";
         }
     }
 

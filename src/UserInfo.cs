@@ -47,7 +47,7 @@ public class UserInfo : SingletonSc<UserInfo>
     public float SetSaveTotalTime { set { saveTotalTime = value; } }
 
     int saveItemType;
-    public int SavteItemType
+    public int SaveItemType
     {
         get { return saveItemType; }
     }
@@ -57,17 +57,17 @@ public class UserInfo : SingletonSc<UserInfo>
  
     #endregion
     #region  매점코드,네트워크 아이피,접속주소,접수번호
-    string stroeCode = "0000";
-    public string StroeCode
+    string storeCode = "0000";
+    public string StoreCode
     {
-        get { return stroeCode; }
+        get { return storeCode; }
 
     }
 
-    string stroeHttp = "";
-    public string StroeHttp
+    string storeHttp = "";
+    public string StoreHttp
     {
-        get { return stroeHttp; }
+        get { return storeHttp; }
 
     }
 
@@ -124,13 +124,13 @@ public class UserInfo : SingletonSc<UserInfo>
  
     #endregion
 
-    public string SetStroeCode  { set{ stroeCode = value;} }
-    public string SetStroeHttp  { set{ stroeHttp = value;} }
+    public string SetStoreCode  { set{ storeCode = value;} }
+    public string SetStoreHttp  { set{ storeHttp = value;} }
     public int SetLocalport  { set{ localport = value;} }
     public int SetHostport  { set{ hostport = value;} }
     public int SetImei  { set{ imei = value;} }
     public string SetHostip  { set{ hostip = value;} }
-    public string SetReceiveSerail  { set{ receiveserial = value;} }
+    public string SetReceiveSerial  { set{ receiveserial = value;} }
     public string SetShopName  { set{ shopname = value;} }
     public string SetPort  { set{ port = value;} }
     
@@ -140,14 +140,14 @@ public class UserInfo : SingletonSc<UserInfo>
     {
         if (Store.Equals("5401"))
         {
-            stroeCode = "5401";
-            stroeHttp = "store-a.example";
+            storeCode = "5401";
+            storeHttp = "store-a.example";
             shopname = "포항";
         }
         else if (Store.Equals("3201"))
         {
-            stroeCode = "3201";
-            stroeHttp = "store-b.example";
+            storeCode = "3201";
+            storeHttp = "store-b.example";
             shopname = "인천";
         }
     }

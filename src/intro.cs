@@ -45,7 +45,7 @@ public class intro : MonoBehaviour
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         StartCoroutine("timer");
 
-        SingletonMono<HttpNetworkManager>.instance.SendLoginAlive($"https://{SingletonSc<UserInfo>.instance.StroeHttp}/APi/iocpc.php", onCallbackSucessedSerial, onCallbackFailedSerial);
+        SingletonMono<HttpNetworkManager>.instance.SendLoginAlive($"https://{SingletonSc<UserInfo>.instance.StoreHttp}/APi/iocpc.php", onCallbackSucessedSerial, onCallbackFailedSerial);
         IntroQRManager.OnGenerateQRCode();
     }
 
