@@ -57,8 +57,8 @@ public class MainSerialPort : MonoBehaviour
         {
             onConnectCallback(Port);
         }
-        UnitySerialPort.SerialDataEvent -= new UnitySerialPort.SerialDataEventHandler(UnitySerialPort_SerialDataParseEvent);
-        UnitySerialPort.SerialDataEvent += new UnitySerialPort.SerialDataEventHandler(UnitySerialPort_SerialDataParseEvent);
+        UnitySerialPort.SerialDataEvent -= UnitySerialPort_SerialDataParseEvent;
+        UnitySerialPort.SerialDataEvent += UnitySerialPort_SerialDataParseEvent;
 
     }
     //통신이여

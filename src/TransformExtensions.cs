@@ -87,66 +87,66 @@ public static class TransformExtensions
 
     public static Toggle SetToggleAction(this Transform tr, string InButtonObjectName, Action<bool> InCallBack)
     {
-        var Temp = FindChild<Toggle>(tr, InButtonObjectName);
-        if (Temp == null)
+        var toggle = FindChild<Toggle>(tr, InButtonObjectName);
+        if (toggle == null)
             return null;
 
-        Temp.onValueChanged.AddListener((bool bValue) => { InCallBack(bValue); });
-        return Temp;
+        toggle.onValueChanged.AddListener((bool bValue) => { InCallBack(bValue); });
+        return toggle;
     }
 
     public static Button SetButtonAction_Down(this Transform tr, string InButtonObjectName, Action InCallBack)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(); });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(); });
+        return button;
     }
     public static Button SetButtonAction(this Transform tr, string InButtonObjectName, Action InCallBack)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(); });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(); });
+        return button;
     }
     public static Button SetButtonAction<T>(this Transform tr, string InButtonObjectName, Action<T> InCallBack, T InValue)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(InValue); });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(InValue); });
+        return button;
     }
     public static Button SetButtonAction<T1, T2>(this Transform tr, string InButtonObjectName, Action<T1, T2> InCallBack, T1 InValue1, T2 InValue2)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(InValue1, InValue2); });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(InValue1, InValue2); });
+        return button;
     }
     public static Button SetButtonAction<T1, T2, T3>(this Transform tr, string InButtonObjectName, Action<T1, T2, T3> InCallBack, T1 InValue1, T2 InValue2, T3 InValue3)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(InValue1, InValue2, InValue3);  });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(InValue1, InValue2, InValue3);  });
+        return button;
     }
     public static Button SetButtonAction<T1, T2, T3, T4>(this Transform tr, string InButtonObjectName, Action<T1, T2, T3, T4> InCallBack, T1 InValue1, T2 InValue2, T3 InValue3, T4 InValue4)
     {
-        var Temp = FindChild<Button>(tr, InButtonObjectName);
-        if (Temp == null)
+        var button = FindChild<Button>(tr, InButtonObjectName);
+        if (button == null)
             return null;
 
-        Temp.onClick.AddListener(() => { InCallBack(InValue1, InValue2, InValue3, InValue4); });
-        return Temp;
+        button.onClick.AddListener(() => { InCallBack(InValue1, InValue2, InValue3, InValue4); });
+        return button;
     }
 }

@@ -22,9 +22,9 @@ public class UIFishParticle : MonoBehaviour
 	Texture2D Effect_Flare_Circle_Blue ;
 	Texture2D Effect_Flare_Circle_Red ;
     Renderer _renderer_Flare_Circle_purple ;
-	Texture2D Spark_Green_Spark_Green ;
-	Texture2D Spark_Blue_Spark_Blue ;
-	Texture2D Spark_Red_Spark_Red ;
+	Texture2D Spark_Green ;
+	Texture2D Spark_Blue ;
+	Texture2D Spark_Red ;
     Renderer _renderer_FireWork_12_Spark_Red ;
   	Renderer _renderer_FireWork_12_Spark_Red_Spark_Red ;
     Renderer _renderer_FireWork_6_Spark_Red ;
@@ -70,9 +70,9 @@ public class UIFishParticle : MonoBehaviour
 		Effect_Flare_Circle_Blue = Resources.Load<Texture2D>("Effect/Flare_Circle_Blue") ;
 		Effect_Flare_Circle_Red = Resources.Load<Texture2D>("Effect/Flare_Circle_Red") ;
 		_renderer_Flare_Circle_purple = Misc.FindChild<Renderer>(this.transform,"Flare_Circle_purple") ;
-		Spark_Green_Spark_Green = Resources.Load<Texture2D>("Effect/Spark_Green") ;
-		Spark_Blue_Spark_Blue = Resources.Load<Texture2D>("Effect/Spark_Blue") ;
-		Spark_Red_Spark_Red = Resources.Load<Texture2D>("Effect/Spark_Red") ;
+		Spark_Green = Resources.Load<Texture2D>("Effect/Spark_Green") ;
+		Spark_Blue = Resources.Load<Texture2D>("Effect/Spark_Blue") ;
+		Spark_Red = Resources.Load<Texture2D>("Effect/Spark_Red") ;
 		_renderer_FireWork_12_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_12/Spark_Red") ;
        	_renderer_FireWork_12_Spark_Red_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_12/Spark_Red/Spark_Red") ;
        	_renderer_FireWork_6_Spark_Red = Misc.FindChild<Renderer>(this.transform,"FireWork_6/Spark_Red") ;
@@ -100,11 +100,11 @@ public class UIFishParticle : MonoBehaviour
 		_renderer_Spark_Square_purple.material.mainTexture = Square2_White ; 
 		_renderer_Flare_Circle_light.material.mainTexture = Effect_light1 ;
 		_renderer_Flare_Circle_purple.material.mainTexture = Effect_Flare_Circle_Green ;
-		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Green_Spark_Green ;
-		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Green_Spark_Green ;
-		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Green_Spark_Green ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Green_Spark_Green ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Green_Spark_Green ;
+		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Green ;
+		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Green ;
+		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Green ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Green ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Green ;
 		_renderer_FireWork_12_Spark_Red_Square_Red.material.mainTexture = Effect_Square2_Green ;
 	}
 
@@ -121,11 +121,11 @@ public class UIFishParticle : MonoBehaviour
 		_renderer_Spark_Square_purple.material.mainTexture = Square2_White ; 
 		_renderer_Flare_Circle_light.material.mainTexture = Effect_light1 ;
 		_renderer_Flare_Circle_purple.material.mainTexture = Effect_Flare_Circle_Blue ;
-		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Blue_Spark_Blue ;
-		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue_Spark_Blue ;
-		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Blue_Spark_Blue ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue_Spark_Blue ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue_Spark_Blue ;
+		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Blue ;
+		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue ;
+		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Blue ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Blue ;
 		_renderer_FireWork_12_Spark_Red_Square_Red.material.mainTexture = Effect_Square2_Blue ;
 		_renderer_FireWork_1_Spark_White.material.mainTexture = Spark_White ;
 		_renderer_FireWork_1_Spark_White_Spark_White.material.mainTexture = Spark_White ;
@@ -145,11 +145,11 @@ public class UIFishParticle : MonoBehaviour
 		_renderer_Spark_Square_purple.material.mainTexture = Square2_Yellow ; 
 		_renderer_Flare_Circle_light.material.mainTexture = Effect_light2 ;
 		_renderer_Flare_Circle_purple.material.mainTexture = Effect_Flare_Circle_Red ;
-		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Red_Spark_Red ;
-		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Red_Spark_Red ;
-		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Red_Spark_Red ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Red_Spark_Red ;
-		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Red_Spark_Red ;
+		_renderer_FireWork_12_Spark_Red.material.mainTexture = Spark_Red ;
+		_renderer_FireWork_12_Spark_Red_Spark_Red.material.mainTexture = Spark_Red ;
+		_renderer_FireWork_6_Spark_Red.material.mainTexture = Spark_Red ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red.material.mainTexture = Spark_Red ;
+		_renderer_FireWork_6_Spark_Red_Spark_Red_Spark_Red.material.mainTexture = Spark_Red ;
 		_renderer_FireWork_12_Spark_Red_Square_Red.material.mainTexture = Effect_Square2_Red ;
 		_renderer_FireWork_1_Spark_White.material.mainTexture = Spark_Yellow ;
 		_renderer_FireWork_1_Spark_White_Spark_White.material.mainTexture = Spark_Yellow ;

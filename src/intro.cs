@@ -29,7 +29,7 @@ public class intro : MonoBehaviour
 
     bool CanTouch = true;
 
-    bool IsFirstIdel;
+    bool IsFirstIdle;
 
     string GetKey;
 
@@ -41,7 +41,7 @@ public class intro : MonoBehaviour
 
         machineInfo.text = Convert.ToString(SingletonSc<UserInfo>.instance.Imei);
 
-        IsFirstIdel = false;
+        IsFirstIdle = false;
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         StartCoroutine("timer");
 
@@ -60,7 +60,7 @@ public class intro : MonoBehaviour
         string TextValue = (string)RCV_Data["ResponseStatusCode"]["Data"];
         if (TextValue.Equals("idle") == false)
         {
-            if (IsFirstIdel)
+            if (IsFirstIdle)
             {
                 SingletonSc<UserInfo>.instance.SetUserPhone = TextValue;
                 SingletonMono<HttpNetworkManager>.instance.LoginOn = false;
@@ -70,9 +70,9 @@ public class intro : MonoBehaviour
         }
         else
         {
-            if(IsFirstIdel == false)
+            if(IsFirstIdle == false)
             {
-                IsFirstIdel = true;
+                IsFirstIdle = true;
             }
         }
     }
